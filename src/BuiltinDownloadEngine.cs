@@ -1,0 +1,6 @@
+namespace Brarovo.Deployment.Update
+{
+    public sealed class BuiltinDownloadEngine
+    {
+    }
+}

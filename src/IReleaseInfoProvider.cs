@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace Brarovo.Deployment.Update
+{
+    public interface IReleaseInfoProvider
+    {
+        Task<IEnumerable<ReleaseInfo>> GetReleaseInfo();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Brarovo.Deployment.Update
+{
+    public enum RmsComponentType
+    {
+        Unknown,
+        Agent,
+        Front,
+        Office
+    }
+}

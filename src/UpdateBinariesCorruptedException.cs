@@ -1,0 +1,11 @@
+using System;
+
+namespace Brarovo.Deployment.Update
+{
+    public sealed class UpdateBinariesCorruptedException : Exception
+    {
+        public UpdateBinariesCorruptedException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Brarovo.Deployment.Update
+{
+    public enum UpdaterOperationType
+    {
+        DownloadingInstallerExecutable
+    }
+}
