@@ -45,7 +45,9 @@ namespace Brarovo.Deployment.Update.Tests
                 context.Response.StatusCode = 404;
                 return;
             }
-            await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(text));
+            var bytes = Encoding.UTF8.GetBytes(text);
+            context.Response.ContentLength64 = bytes.Length;
+            await context.Response.OutputStream.WriteAsync(bytes);
         });
 
         /// <summary>Waits until the condition holds, for ten seconds at the most.</summary>
