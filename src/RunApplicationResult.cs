@@ -7,7 +7,9 @@ namespace Brarovo.Deployment.Update
         public enum ExecuteApplicationResult
         {
             Success,
-            UnknownError
+            UnknownError,
+            /// <summary>The application ran, and ended with a non-zero <see cref="ExitCode"/>.</summary>
+            NonZeroExitCode
         }
 
         public ExecuteApplicationResult ExecutionResult { get; set; }
