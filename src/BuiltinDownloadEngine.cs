@@ -19,6 +19,9 @@ namespace Brarovo.Deployment.Update
                 Directory.CreateDirectory(Path.GetDirectoryName(fileName));
                 using (var file = File.Create(fileName))
                 {
+                    // Windows runs any file named *.exe; elsewhere it needs its run bit
+                    if (!OperatingSystem.IsWindows() && ".exe".Equals(Path.GetExtension(fileName), StringComparison.InvariantCultureIgnoreCase))
+                        File.SetUnixFileMode(fileName, File.GetUnixFileMode(fileName) | UnixFileMode.UserExecute | UnixFileMode.GroupExecute | UnixFileMode.OtherExecute);
                     var buffer = new byte[ChunkSize];
                     long received = 0;
                     int read;

@@ -40,6 +40,7 @@ namespace Brarovo.Deployment.Update.Tests
 
             var target = updater.GetTargetDirectory(release.Version);
             Assert.Equal("setup", File.ReadAllText(Path.Combine(target, "Setup.exe")));
+            Assert.True(File.GetUnixFileMode(Path.Combine(target, "Setup.exe")).HasFlag(UnixFileMode.UserExecute));
             Assert.Equal("the tool", File.ReadAllText(Path.Combine(target, "Tools/tool.exe")));
             Assert.True(updater.IsUpdateReady(release));
             Assert.Equal(UpdaterStatusType.Complete, updater.Status);
