@@ -26,7 +26,9 @@ namespace Brarovo.Deployment.Update
             var files = new List<string>();
             foreach (var pair in payload)
             {
-                var file = Path.Combine(directory, pair.Value);
+                var file = Path.GetFullPath(Path.Combine(directory, pair.Value));
+                if (!file.StartsWith(Path.GetFullPath(directory) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+                    throw new IOException($"'{pair.Value}' lies outside the release folder.");
                 await engine.DownloadAsync(pair.Key, file, async info =>
                 {
                     var gate = resumed;

@@ -51,9 +51,10 @@ namespace Brarovo.Deployment.Update.Tests
         [Theory]
         [InlineData("", typeof(UpdateBinariesCorruptedException))]
         [InlineData(null, typeof(WebException))]
-        public async Task AnEmptyOrMissingFileEndsInError(string tool, Type expected)
+        [InlineData("the tool", typeof(IOException), "../tool.exe")]
+        public async Task AnEmptyMissingOrOutsideFileEndsInError(string tool, Type expected, string name = "Tools/tool.exe")
         {
-            var files = new Dictionary<string, string> { ["updates.ini"] = Manifest, ["r/Setup.exe"] = "setup" };
+            var files = new Dictionary<string, string> { ["updates.ini"] = Manifest.Replace("Tools/tool.exe", name), ["r/Setup.exe"] = "setup" };
             if (tool != null) files["r/tools/tool.exe"] = tool;
             server = TestServer.Files(files);
             var release = await LatestRelease();
@@ -62,6 +63,7 @@ namespace Brarovo.Deployment.Update.Tests
 
             Assert.Equal(UpdaterStatusType.Error, updater.Status);
             Assert.IsType(expected, updater.InternalError);
+            Assert.False(File.Exists(Path.Combine(updater.UpdatesStorageRootPath, "tool.exe")));
         }
 
         [Fact]
